@@ -171,7 +171,7 @@ public class RottaMovement : MonoBehaviour
     void OnCollisionExit2D(Collision2D collision)
     {
         //prevents airspeed resetting when the ratte runs off a ledge instead of jumping
-        airSpeed = rb.linearVelocityX;
+        airSpeed = rb.linearVelocityX / Time.fixedDeltaTime;
 
         if (collision.gameObject.CompareTag("ground"))
         {

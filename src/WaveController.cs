@@ -4,7 +4,7 @@ public class WaveController : MonoBehaviour
 {
     public float min = -1f;
     public float max = +1f;
-    private static float t;
+    private float t;
     float startpos;
 
     void Start()
