@@ -1,17 +1,16 @@
-// The example plays the host's part, as Unity and a scene would: it builds one small level in code, wires
-// the input, steps the stand-in's loop, raises the contacts a physics engine would, and prints what each part did.
+// Plays the host's part for one small level built in code, as Unity and a scene would, and prints what each part did.
 using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 
-var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+var camera = new GameObject { tag = "MainCamera" };
 camera.transform.position = new Vector3(0, 0, -10);
 camera.AddComponent<Camera>().orthographicSize = 30; // 18 pixels a unit
 camera.AddComponent<CameraMover>().cameraSpeed = 10;
 
-var rat = new GameObject("Rat") { tag = "Player" };
+var rat = new GameObject { tag = "Player" };
 var body = rat.AddComponent<Rigidbody2D>();
 var animator = rat.AddComponent<Animator>();
 var sprite = rat.AddComponent<SpriteRenderer>();
@@ -20,47 +19,47 @@ var ratCollider = rat.AddComponent<Collider2D>();
 var movement = rat.AddComponent<RottaMovement>();
 (movement.Jump, movement.Squeek) = (new AudioClip { name = "Jump" }, new AudioClip { name = "Squeek" });
 var squeak = rat.AddComponent<Squeak>();
-squeak.pivot = new GameObject("Pivot");
+squeak.pivot = new GameObject();
 squeak.pivot.transform.parent = rat.transform;
-var ground = new GameObject("Ground") { tag = "ground" };
+var ground = new GameObject { tag = "ground" };
 
-var bubblePrefab = new GameObject("Bubble") { tag = "Bubble" };
+var bubblePrefab = new GameObject { tag = "Bubble" };
 bubblePrefab.AddComponent<Collider2D>();
 bubblePrefab.AddComponent<PlatformEffector2D>();
 bubblePrefab.AddComponent<SpringJoint2D>();
 var bubbleScript = bubblePrefab.AddComponent<bubble>();
 bubbleScript.type = bubble.bubbleType.squeak;
-var bubbleTrigger = new GameObject("Trigger");
+var bubbleTrigger = new GameObject();
 bubbleTrigger.transform.parent = bubblePrefab.transform;
 bubbleTrigger.AddComponent<childTrigger>().parentScript = bubbleScript;
 squeak.bubble = Engine.Prefab(bubblePrefab);
 
-var backdrop = new GameObject("Backdrop");
+var backdrop = new GameObject();
 backdrop.AddComponent<SpriteRenderer>();
 var parallax = backdrop.AddComponent<ParallaxController>();
 (parallax.cam, parallax.parallaxEffect) = (camera, 0.5f);
-var wave = new GameObject("Wave");
+var wave = new GameObject();
 wave.AddComponent<WaveController>();
-var npc = new GameObject("NPC");
+var npc = new GameObject();
 npc.transform.position = new Vector3(5, 0, 0);
 var patrol = npc.AddComponent<NPCMove>();
 (patrol.speed, patrol.idleTime, patrol.pointA, patrol.pointB) = (0.1f, 1, new Vector2(0, 0), new Vector2(10, 0));
 
-var fan = new GameObject("Fan").AddComponent<Fan>();
+var fan = new GameObject().AddComponent<Fan>();
 (fan.enabled, fan.forceDirection) = (true, new Vector2(0, 1));
 fan.gameObject.SetActive(false);
-var crate = new GameObject("Crate").AddComponent<Rigidbody2D>();
+var crate = new GameObject().AddComponent<Rigidbody2D>();
 fan.gameObject.SendMessage("OnTriggerEnter2D", crate.gameObject.AddComponent<Collider2D>());
-PressurePad fanPad = Pad(fan.gameObject), rampPad = Pad(new GameObject("Ramp")), doorPad = Pad(new GameObject("Door"));
+PressurePad fanPad = Pad(fan.gameObject), rampPad = Pad(new GameObject()), doorPad = Pad(new GameObject());
 fanPad.TurnFanOn = true;
 rampPad.IsThatOneFuckingGreenRampInTheFirstLevel = true;
 
-var talent = new GameObject("Music").AddComponent<AudioTalent>();
+var talent = new GameObject().AddComponent<AudioTalent>();
 talent.audioSource = talent.gameObject.AddComponent<AudioSource>();
-talent.buttonText = new GameObject("Label").AddComponent<TMP_Text>();
-var jukebox = new GameObject("Jukebox");
+talent.buttonText = new GameObject().AddComponent<TMP_Text>();
+var jukebox = new GameObject();
 jukebox.AddComponent<Interactable>().onInteractEvent.AddListener(talent.ToggleMusic);
-var levelEnd = new GameObject("Level end");
+var levelEnd = new GameObject();
 levelEnd.AddComponent<LevelEndScript>().loadSceneId = 1;
 
 InputAction move = InputSystem.actions.FindAction("Move"), jump = InputSystem.actions.FindAction("Jump"), tap = InputSystem.actions.FindAction("ScreenTap");
@@ -146,7 +145,7 @@ Show("level end", $"scene {SceneManager.GetActiveScene().buildIndex} loaded; the
 
 PressurePad Pad(GameObject target)
 {
-    var pad = new GameObject("Pad").AddComponent<PressurePad>();
+    var pad = new GameObject().AddComponent<PressurePad>();
     pad.gameObject.AddComponent<Animator>();
     pad.target = target;
     return pad;

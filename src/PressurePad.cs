@@ -13,6 +13,7 @@ public class PressurePad : MonoBehaviour
     public GameObject target;
     public bool IsThatOneFuckingGreenRampInTheFirstLevel;
     public bool TurnFanOn;
+    private IEnumerator release;
 
     void Start()
     {
@@ -33,6 +34,14 @@ public class PressurePad : MonoBehaviour
         if (!other.gameObject.CompareTag("ButtonPresser") && !other.gameObject.CompareTag("Player"))
             return;
         
+        // Entering again before a pending release cancels it: the pad is still pressed.
+        if (release != null)
+        {
+            StopCoroutine(release);
+            release = null;
+            return;
+        }
+
         isActivated = true;
         Debug.Log("Press");
 
@@ -59,15 +68,15 @@ public class PressurePad : MonoBehaviour
     {
         if (other.gameObject.CompareTag("ButtonPresser") || other.gameObject.CompareTag("Player"))
         {
-            // Each exit starts its own delayed release, and entering again does not cancel one
-            // already running.
-            StartCoroutine(releaseDelay());
+            release = releaseDelay();
+            StartCoroutine(release);
         }
     }
 
     IEnumerator releaseDelay()
     {
         yield return new WaitForSeconds(relTime);
+        release = null;
         isActivated = false;
 
         if (IsThatOneFuckingGreenRampInTheFirstLevel)

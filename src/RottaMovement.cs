@@ -183,6 +183,7 @@ public class RottaMovement : MonoBehaviour
             airBorne = true;
             animator.SetBool("TouchingGround", false);
             animator.SetBool("TouchingBubble", false);
+            touchingBubble = false;
         }
     }
 

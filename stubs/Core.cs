@@ -48,9 +48,8 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
 
-        public GameObject(string name = "GameObject")
+        public GameObject()
         {
-            this.name = name;
             transform = new Transform { gameObject = this };
             Engine.scene.Add(this);
         }
@@ -84,7 +83,7 @@ namespace UnityEngine
 
         internal GameObject Copy(Transform parent, Dictionary<Object, Object> copies)
         {
-            var copy = new GameObject(parent == null ? name + "(Clone)" : name) { tag = tag, active = active };
+            var copy = new GameObject { tag = tag, active = active };
             copies[this] = copy;
             copies[transform] = copy.transform;
             copy.transform.parent = parent;
@@ -138,6 +137,7 @@ namespace UnityEngine
     {
         // Runs to the first yield at once; the loop resumes it when its WaitForSeconds is over.
         public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
+        public void StopCoroutine(IEnumerator routine) => Engine.routines.RemoveAll(r => r.routine == routine);
     }
 
     public class Transform : Component
@@ -224,7 +224,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal static readonly List<(Object obj, float at)> doomed = new List<(Object, float)>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static readonly List<(MonoBehaviour owner, IEnumerator routine, float at)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
+        internal static readonly List<(MonoBehaviour owner, IEnumerator routine, float at)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
         internal static int frame;
 
         // A fresh scene at time 0, with the input actions read anew.

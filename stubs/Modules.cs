@@ -6,22 +6,22 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Force, Impulse }
 
+    // Every body has a mass of 1.
     public class Rigidbody2D : Component
     {
-        public float mass = 1;
         public Vector2 linearVelocity;
         Vector2 force;
         public float linearVelocityX => linearVelocity.x;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse) linearVelocity += force * (1 / mass);
+            if (mode == ForceMode2D.Impulse) linearVelocity += force;
             else this.force += force;
         }
 
         internal void Step()
         {
-            linearVelocity += force * (Time.fixedDeltaTime / mass);
+            linearVelocity += force * Time.fixedDeltaTime;
             force = default;
             transform.position += (Vector3)(linearVelocity * Time.fixedDeltaTime);
         }

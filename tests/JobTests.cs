@@ -85,12 +85,16 @@ public class JobTests
     }
 
     [Fact]
-    public void JumpFromABubbleUsesTheBubbleJump()
+    public void JumpFromABubbleUsesTheBubbleJumpUntilTheRatLeavesIt()
     {
         Rat("Bubble");
         Action("Jump").value = 1f;
         Engine.Step();
         Assert.Equal((false, true, true, 35f), (Animator.GetBool("Jump"), Animator.GetBool("JumpOnBubble"), Animator.GetBool("TouchingBubble"), Velocity.y));
+        Contact(rat, "OnCollisionExit2D", new GameObject { tag = "Bubble" });
+        Contact(rat, "OnCollisionStay2D", new GameObject { tag = "ground" });
+        Engine.Run(1.1f);
+        Assert.Equal((true, 65f), (Animator.GetBool("Jump"), Velocity.y));
     }
 
     [Fact]
@@ -272,9 +276,12 @@ public class JobTests
         Assert.Equal((1f, true, false), (MathF.Round((ramp.transform.rotation * Vector3.right).y, 3), fan.activeSelf, door.activeSelf));
         Assert.True(pads[0].isActivated && pads[2].GetComponent<Animator>().GetBool("Press"));
 
-        foreach (var pad in pads) Enter(pad, new GameObject { tag = "Player" }, "OnTriggerExit2D");
-        Engine.Run(0.9f);
-        Assert.True(fan.activeSelf);
+        foreach (var message in new[] { "OnTriggerExit2D", "OnTriggerEnter2D", "OnTriggerExit2D" })
+        {
+            foreach (var pad in pads) Enter(pad, new GameObject { tag = "Player" }, message);
+            Engine.Run(0.9f);
+            Assert.True(fan.activeSelf);
+        }
         Engine.Run(0.2f);
         Assert.Equal((1f, false, true), (MathF.Round((ramp.transform.rotation * Vector3.right).x, 3), fan.activeSelf, door.activeSelf));
         Assert.False(pads[0].isActivated || pads[2].GetComponent<Animator>().GetBool("Press"));
