@@ -16,12 +16,10 @@ public class CameraMover : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        //#treenimisestKysytty; Kamera seuraa hybiötä automaattisesti pysyäkseen näytön keskellä.
         if (rat.transform.position.x > gameObject.transform.position.x + 25)
         {
             transform.Translate(Vector3.right * cameraSpeed * Time.fixedDeltaTime);
         }
-        //# end
 
 
         if (rat.transform.position.x < gameObject.transform.position.x + -25)
